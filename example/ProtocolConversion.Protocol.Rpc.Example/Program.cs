@@ -5,13 +5,21 @@ using ProtocolConversion.Core.Instances;
 using ProtocolConversion.Protocol.Rpc;
 
 // An echo service: every request goes back into the inbound adapter, which answers the waiting
-// call or stream with it.
+// call or stream with it. With a remote address as the second argument it is a relay instead:
+// every request is sent on to that remote, and its reply comes back to the caller.
 var listenUrl = args.Length > 0 ? args[0] : "http://localhost:5001";
+var builder = new ConversionInstanceBuilder()
+    .AddGrpcInbound("rpc-in", options => options.ListenUrl = listenUrl);
+if (args.Length > 1)
+{
+    builder.AddGrpcOutbound("rpc-out", options => options.Address = args[1]).AddPipeline("rpc-in", "rpc-out");
+}
+else
+{
+    builder.AddPipeline("rpc-in", "rpc-in");
+}
 
-await using var instance = new ConversionInstanceBuilder()
-    .AddGrpcInbound("rpc-in", options => options.ListenUrl = listenUrl)
-    .AddPipeline("rpc-in", "rpc-in")
-    .Build();
+await using var instance = builder.Build();
 
 await instance.StartAsync().ConfigureAwait(false);
 Console.WriteLine($"Serving protocolconversion.v1.MessageConversion on {listenUrl}; Ctrl+C stops.");

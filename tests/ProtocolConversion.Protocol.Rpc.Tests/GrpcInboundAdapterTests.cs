@@ -19,12 +19,6 @@ namespace ProtocolConversion.Protocol.Rpc.Tests;
 
 public sealed class GrpcInboundAdapterTests
 {
-    private static ConversionInstance Echo(string url, Action<GrpcInboundAdapterOptions>? configure = null)
-        => new ConversionInstanceBuilder()
-            .AddGrpcInbound("rpc-in", options => { options.ListenUrl = url; configure?.Invoke(options); })
-            .AddPipeline("rpc-in", "rpc-in")
-            .Build();
-
     [Fact]
     public async Task SendToEchoReturnsTheRequest()
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -7,6 +8,7 @@ using Grpc.Net.Client;
 
 using ProtocolConversion.Abstractions.Adapters;
 using ProtocolConversion.Abstractions.Messages;
+using ProtocolConversion.Core.Instances;
 
 namespace ProtocolConversion.Protocol.Rpc.Tests;
 
@@ -21,6 +23,13 @@ internal static class RpcTestSupport
         listener.Stop();
         return $"http://127.0.0.1:{port}";
     }
+
+    /// <summary>An echo service on <paramref name="url"/>, built as the example builds it.</summary>
+    public static ConversionInstance Echo(string url, Action<GrpcInboundAdapterOptions>? configure = null)
+        => new ConversionInstanceBuilder()
+            .AddGrpcInbound("rpc-in", options => { options.ListenUrl = url; configure?.Invoke(options); })
+            .AddPipeline("rpc-in", "rpc-in")
+            .Build();
 
     public static MessageConversion.MessageConversionClient Client(string url)
         => new(GrpcChannel.ForAddress(url));

@@ -17,6 +17,10 @@ public sealed class ConversionInstance : IAsyncDisposable
     private readonly ProtocolAdapterBase[] _adapters;
     private readonly ILookup<ProtocolAdapterBase, ProtocolAdapterBase> _targets;
 
+    // The pipeline call under way in this flow: a message that its target raises while it runs is
+    // that call's reply.
+    private readonly AsyncLocal<PipelineCall?> _currentCall = new();
+
     internal ConversionInstance(
         OrderedDictionary<string, ProtocolAdapterBase> adapters,
         IEnumerable<(string From, string To)> pipelines)
@@ -65,11 +69,24 @@ public sealed class ConversionInstance : IAsyncDisposable
         ConversionMessage message,
         CancellationToken cancellationToken)
     {
+        // A reply goes back to the call's source under the request's correlation id, which is how
+        // an inbound adapter finds the call waiting for it; the id the reply carries is the
+        // remote's own and means nothing here.
+        if (_currentCall.Value is { } call && call.Target == source)
+        {
+            message.CorrelationId = call.CorrelationId;
+            await call.Source.SendAsync(message, cancellationToken).ConfigureAwait(false);
+            return;
+        }
+
         // Targets are awaited in turn, so a reply that a target sends back is in place before the
         // raising adapter's RaiseMessageReceivedAsync returns.
         foreach (var target in _targets[source])
         {
+            _currentCall.Value = new PipelineCall(source, target, message.CorrelationId);
             await target.SendAsync(message, cancellationToken).ConfigureAwait(false);
         }
     }
+
+    private sealed record PipelineCall(ProtocolAdapterBase Source, ProtocolAdapterBase Target, Guid? CorrelationId);
 }
