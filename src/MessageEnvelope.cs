@@ -106,14 +106,17 @@ namespace ProtocolConversion.Protocol.Rpc
 
         public int CalculateSize()
         {
-            int size = 0;
-            foreach (var value in new[] { MessageId, CorrelationId, SourceProtocol, SourceEndpoint, TargetProtocol, ContentType }) {
-                if (value.Length != 0) size += 1 + CodedOutputStream.ComputeStringSize(value);
-            }
+            int size = StringSize(MessageId) + StringSize(CorrelationId) + StringSize(SourceProtocol)
+                + StringSize(SourceEndpoint) + StringSize(TargetProtocol) + StringSize(ContentType);
             size += headers.CalculateSize(headersCodec);
             if (Payload.Length != 0) size += 1 + CodedOutputStream.ComputeBytesSize(Payload);
             if (TimestampUnixMs != 0L) size += 1 + CodedOutputStream.ComputeInt64Size(TimestampUnixMs);
             return size;
+        }
+
+        private static int StringSize(string value)
+        {
+            return value.Length == 0 ? 0 : 1 + CodedOutputStream.ComputeStringSize(value);
         }
 
         public void MergeFrom(CodedInputStream input)
