@@ -60,7 +60,17 @@ public sealed class GrpcInboundAdapter(GrpcInboundAdapterOptions options) : Prot
         app.MapGrpcService<ConversionGrpcService>();
         app.MapGet("/", () => Results.Ok("ProtocolConversion gRPC endpoint is running."));
 
-        await app.StartAsync(cancellationToken).ConfigureAwait(false);
+        try
+        {
+            await app.StartAsync(cancellationToken).ConfigureAwait(false);
+        }
+        catch
+        {
+            // The host was built but never stored, so it is released here or its container leaks.
+            await app.DisposeAsync().ConfigureAwait(false);
+            throw;
+        }
+
         _app = app;
     }
 
